@@ -48,9 +48,9 @@ namespace IIsAdmin
 				// handler.
 				IIsWebSite site = IIsAdministrator.CreateWebSite(_textBoxDescription.Text, 
 					_textBoxDirectory.Text, Convert.ToInt32(_textBoxPort.Text));
-				// Setting the button's DialogResult only after success lets the caller see OK only
+				// Setting the form's DialogResult only after success lets the caller see OK only
 				// when a site was created; Cancel has its result set in the designer.
-				_buttonSave.DialogResult = DialogResult.OK;
+				this.DialogResult = DialogResult.OK;
 				this.Close();
 			}
 		}

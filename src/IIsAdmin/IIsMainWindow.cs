@@ -478,8 +478,8 @@ namespace IIsAdmin
 
 		private void ContextMenuTrayOpenIIsAdmin_Clicked(object sender, EventArgs e)
 		{
-			// restore the window
-			if (this.WindowState == FormWindowState.Minimized)
+			// restore the window; one hidden from the taskbar is minimized, whatever WindowState says
+			if (this.WindowState == FormWindowState.Minimized || !this.ShowInTaskbar)
 				this.Restore();
 			// show the window
 			else
@@ -690,11 +690,16 @@ namespace IIsAdmin
 		}
 
 		/// <summary>
-		/// Called on the thread pool thread, not the UI thread, so the form and icon updates here
-		/// run off the UI thread.
+		/// Called on the thread pool thread, so it hands itself to the UI thread, where the form
+		/// and icon updates must run.
 		/// </summary>
 		private void EndRestartIIs(IAsyncResult ar)
 		{
+			if (this.InvokeRequired)
+			{
+				this.BeginInvoke(new AsyncCallback(EndRestartIIs), new object[] {ar});
+				return;
+			}
 			// if the show window flag is set, then show the window
 			if ((bool)ar.AsyncState)
 			{
