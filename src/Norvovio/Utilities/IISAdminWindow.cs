@@ -343,6 +343,9 @@ namespace Norvovio.Utilities
 		private void niIISAdmin_DoubleClick(object sender, System.EventArgs e)
 		{
 			this.WindowState = FormWindowState.Normal;
+			// Mono reports the minimised window as Normal and raises no Resize, so the restore is
+			// done here.
+			IISAdmin_Resize(this, EventArgs.Empty);
 		}
 
 		private void cmiClose_Click(object sender, System.EventArgs e)
@@ -363,6 +366,9 @@ namespace Norvovio.Utilities
 		private void Restore_Click(object sender, System.EventArgs e)
 		{
 			this.WindowState = FormWindowState.Normal;
+			// Mono reports the minimised window as Normal and raises no Resize, so the restore is
+			// done here.
+			IISAdmin_Resize(this, EventArgs.Empty);
 		}
 
 		/// <summary>
