@@ -28,5 +28,16 @@ namespace IIsAdmin.Tests
 			Assert.Throws<ArgumentNullException>(() => sites.Add(null));
 			Assert.Single(sites);
 		}
+
+		[Fact]
+		public void WebSiteCollectionRemovesTheStoredSiteWithTheSameIndex()
+		{
+			IIsWebSiteCollection sites = new IIsWebSiteCollection();
+			sites.Add(IIsWebSite.FromDirectoryEntry(new DirectoryEntry("IIS://localhost/W3SVC/3")));
+
+			sites.Remove(IIsWebSite.FromDirectoryEntry(new DirectoryEntry("IIS://localhost/W3SVC/3")));
+
+			Assert.Empty(sites);
+		}
 	}
 }

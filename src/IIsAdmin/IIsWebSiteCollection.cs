@@ -72,12 +72,23 @@ namespace IIsAdmin
 		}
 		
 		/// <summary>
-		/// Does nothing when no site with that Index is present; the site is not disposed here.
+		/// Removes the stored site with the same Index, which may be another object than the one
+		/// given. Does nothing when no site with that Index is present; the site is not disposed here.
 		/// </summary>
 		public void Remove(IIsWebSite site)
 		{
 			if (this.Contains(site))
 			{
+				// take the stored site, so its handlers are the ones removed
+				foreach (IIsWebSite tempSite in this.InnerList)
+				{
+					if (tempSite.Index == site.Index)
+					{
+						site = tempSite;
+						break;
+					}
+				}
+
 				// Remove delegate handlers
 				site.Started -= new IIsWebSiteEventHandler(OnWebSiteStarted);
 				site.Stopped -= new IIsWebSiteEventHandler(OnWebSiteStopped);

@@ -26,7 +26,7 @@ namespace Norvovio.Utilities
 		{
 			if (Contains(site))
 			{
-				InnerList.Remove(site);
+				InnerList.Remove(this[site.Index]);
 			}
 		}
 
