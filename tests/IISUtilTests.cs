@@ -25,6 +25,22 @@ namespace IIsAdmin.Tests
 		}
 
 		[Fact]
+		public void IISGetWebSitesGivesEachSiteWithItsState()
+		{
+			AddSite(1, "Default Web Site", 4, ":80:");
+			AddKey("Filters", "IIsFilters");
+			AddSite(3, "Intranet", 2, ":8080:");
+
+			IISWebSiteInfoCollection sites = IIS.GetWebSites();
+
+			Assert.Equal(2, sites.Count);
+			Assert.Equal("Default Web Site", sites[1].Name);
+			Assert.Equal(IISWebSiteStates.Stopped, sites[1].State);
+			Assert.Equal("Intranet", sites[3].Name);
+			Assert.Equal(IISWebSiteStates.Started, sites[3].State);
+		}
+
+		[Fact]
 		public void CreateWebSiteGivesTheNextIndex()
 		{
 			AddSite(3, "Intranet", 4, ":8080:");

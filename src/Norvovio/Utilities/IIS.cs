@@ -1,3 +1,4 @@
+using System;
 using System.DirectoryServices;
 
 namespace Norvovio.Utilities
@@ -23,9 +24,15 @@ namespace Norvovio.Utilities
 
 			foreach (DirectoryEntry entry in deIIS.Children)
 			{
-				IsWebServerSchema(entry.SchemaClassName);
+				if (IsWebServerSchema(entry.SchemaClassName))
+				{
+					myWebSites.Add(new IISWebSiteInfo(Convert.ToString(entry.Invoke("Get", "ServerComment")),
+						Convert.ToInt32(entry.Name), (IISWebSiteStates)Convert.ToInt32(entry.Invoke("Get", "ServerState"))));
+				}
+				entry.Dispose();
 			}
 
+			deIIS.Dispose();
 			return myWebSites;
 		}
 

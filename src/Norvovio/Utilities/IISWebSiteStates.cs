@@ -9,7 +9,11 @@ namespace Norvovio.Utilities
 		/// <summary>
 		/// Operator indicating that the web site is starting up
 		/// </summary>
-		Starting,
+		Starting = 1,
+		/// <summary>
+		/// Operator indicating that the web site is started
+		/// </summary>
+		Started,
 		/// <summary>
 		/// Operator indicating that the web site is shutting down
 		/// </summary>
