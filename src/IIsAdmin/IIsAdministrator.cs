@@ -157,10 +157,9 @@ namespace IIsAdmin
 				throw new ArgumentException("You must specify a web site name");
 			if(homeDirectory == null || homeDirectory.Length == 0)
 				throw new ArgumentException("You must specify a home directory for the web site");
-			// Only negative ports are rejected; 0 and values above 65535 get through to the
-			// bindings.
-			if(port < 0)
-				throw new ArgumentException("Your specified port must be greater then or equal to 0");
+			// A binding takes a port from 1 to 65535.
+			if(port < 1 || port > 65535)
+				throw new ArgumentException("Your specified port must be from 1 to 65535");
 			
 			// find the highest existing site id
 			DirectoryEntry w3svc = new DirectoryEntry(IIsConstants.IIsW3SvcPath);

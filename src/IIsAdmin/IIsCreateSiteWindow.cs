@@ -93,8 +93,9 @@ namespace IIsAdmin
 			// must have port
 			int port;
 			// IsNumeric alone would allow "80.5"; TryParse then rejects any decimal point and any
-			// value beyond Int32.
-			if(!ExceptionUtilities.IsNumeric(_textBoxPort.Text) || !Int32.TryParse(_textBoxPort.Text, out port))
+			// value beyond Int32, and a binding takes only 1 to 65535.
+			if(!ExceptionUtilities.IsNumeric(_textBoxPort.Text) || !Int32.TryParse(_textBoxPort.Text, out port) ||
+				port < 1 || port > 65535)
 			{
 				ExceptionUtilities.DisplayValidation("Please enter a valid port.");
 				_textBoxPort.Focus();

@@ -24,7 +24,7 @@ namespace Norvovio.Utilities
 		#region Web Site Methods
 
 		/// <summary>
-		/// Returns the metabase index of the new site. A port of 0 passes the check.
+		/// Returns the metabase index of the new site.
 		/// </summary>
 		public static int CreateWebSite(string webSiteName, string pathToRoot, int port)
 		{
@@ -38,9 +38,9 @@ namespace Norvovio.Utilities
 				throw new ArgumentException("You must specify a home directory for the web site");
 			}
 
-			if (port < 0)
+			if (port < 1 || port > 65535)
 			{
-				throw new ArgumentException ("Your specified port must be greater then or equal to 0");
+				throw new ArgumentException ("Your specified port must be from 1 to 65535");
 			}
 
 			//Open the IIS metabase under the local machine w3svc folder
