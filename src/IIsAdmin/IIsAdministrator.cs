@@ -226,12 +226,16 @@ namespace IIsAdmin
 			newRoot.CommitChanges();
 			// The root is committed before its parent site entry.
 			newSite.CommitChanges();
+			newRoot.Dispose();
+			newSite.Dispose();
+			w3svc.Dispose();
 
 			// pull up new site
 			DirectoryEntry newSiteDirectory = new DirectoryEntry(IIsConstants.IIsW3SvcPath + "/" + maxWebSiteId);
 			IIsWebSite returnSite = IIsWebSite.FromDirectoryEntry(newSiteDirectory);
 			// restart old site to finish
-			IIsWebSite activeSite = GetWebSites().ActiveWebSite;
+			IIsWebSiteCollection sites = GetWebSites();
+			IIsWebSite activeSite = sites.ActiveWebSite;
 			// The active site is stopped first so the new site can start even if both share the
 			// same binding, then it is restarted.
 			if(activeSite != null)
@@ -246,6 +250,7 @@ namespace IIsAdmin
 				returnSite.Start();
 				returnSite.Stop();
 			}
+			sites.Dispose();
 			// return site object
 			return returnSite;
 		}
@@ -263,8 +268,10 @@ namespace IIsAdmin
 
 				// Blocks the caller until iisreset finishes, which freezes the UI thread for the
 				// duration of the reset.
-				Process process = Process.Start(iisReset);
-				process.WaitForExit();
+				using (Process process = Process.Start(iisReset))
+				{
+					process.WaitForExit();
+				}
 			}
 			catch(Exception ex)
 			{

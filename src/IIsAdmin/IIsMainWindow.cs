@@ -624,6 +624,7 @@ namespace IIsAdmin
 		{
 			IIsCreateSiteWindow window = new IIsCreateSiteWindow();
 			DialogResult result = window.ShowDialog(this);
+			window.Dispose();
 			if (result == DialogResult.OK)
 			{
 				RefreshSites(true);

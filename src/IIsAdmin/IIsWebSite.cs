@@ -133,7 +133,10 @@ namespace IIsAdmin
 				Stop();
 
 				// Issue the delete command
-				_entry.Parent.Invoke("Delete", new object[] {"IIsWebServer", _entry.Name});
+				using (DirectoryEntry parent = _entry.Parent)
+				{
+					parent.Invoke("Delete", new object[] {"IIsWebServer", _entry.Name});
+				}
 			}
 			catch (Exception ex)
 			{

@@ -306,6 +306,7 @@ namespace Norvovio.Utilities
 		{
 			Form frmCreateSite = new CreateSiteWindow();
 			frmCreateSite.ShowDialog(this);
+			frmCreateSite.Dispose();
 			// Reloads whether the dialog saved or was cancelled.
 			LoadSiteList(lstSites.SelectedIndex);
 		}
