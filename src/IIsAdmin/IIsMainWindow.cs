@@ -463,6 +463,7 @@ namespace IIsAdmin
 			catch (Exception ex)
 			{
 				System.Diagnostics.Debug.Write(ex);
+				ExceptionUtilities.DisplayException(ex);
 			}
 		}
 		
