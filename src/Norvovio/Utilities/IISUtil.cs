@@ -126,7 +126,7 @@ namespace Norvovio.Utilities
 		public static void StopAllWebSites()
 		{
 			//Open the IIS metabase under the local machine w3svc folder
-			DirectoryEntry deIIS = new DirectoryEntry(string.Concat(IIS_ENTRY));
+			DirectoryEntry deIIS = new DirectoryEntry(IIS_ENTRY);
 
 			foreach (DirectoryEntry deEntry in deIIS.Children)
 			{
@@ -144,7 +144,7 @@ namespace Norvovio.Utilities
 		public static int GetStartedSiteID()
 		{
 			//Open the IIS metabase under the local machine w3svc folder
-			DirectoryEntry deIIS = new DirectoryEntry(string.Concat(IIS_ENTRY));
+			DirectoryEntry deIIS = new DirectoryEntry(IIS_ENTRY);
 
 			int index = -1;
 			foreach (DirectoryEntry deEntry in deIIS.Children)
