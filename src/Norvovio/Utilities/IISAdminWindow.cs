@@ -18,8 +18,8 @@ namespace Norvovio.Utilities
 		/// ever checked.
 		/// </summary>
 		private const string STRING_STATE_STARTED = "Started";
-		private const string STRING_OPETATOR_DIVIDER = "-";
-		private const string STRING_OPETATOR_RESTORE = "Restore";
+		private const string STRING_OPERATOR_DIVIDER = "-";
+		private const string STRING_OPERATOR_RESTORE = "Restore";
 		private const string STRING_CONFIRMATION_QUESTION = "Are you sure you want to delete this virtual site?";
 		private const string STRING_CONFIRMATION_TITLE = "Site Deletion";
 
@@ -255,10 +255,10 @@ namespace Norvovio.Utilities
 
 			// The divider and Restore go after the sites so the site indexes stay aligned with the
 			// table rows.
-			MenuItem miOption = new MenuItem(STRING_OPETATOR_DIVIDER);
+			MenuItem miOption = new MenuItem(STRING_OPERATOR_DIVIDER);
 			cmEasyManage.MenuItems.Add(miOption);
 
-			miOption = new MenuItem(STRING_OPETATOR_RESTORE,new EventHandler(Restore_Click));
+			miOption = new MenuItem(STRING_OPERATOR_RESTORE,new EventHandler(Restore_Click));
 			cmEasyManage.MenuItems.Add(miOption);
 		}
 
