@@ -151,7 +151,7 @@ namespace Norvovio.Utilities
 			{
 				if (deEntry.SchemaClassName == WEB_SERVER_KEY)
 				{
-					if (Convert.ToInt32(deEntry.Invoke("Get", "ServerState")) == 2)
+					if ((IISWebSiteStates)Convert.ToInt32(deEntry.Invoke("Get", "ServerState")) == IISWebSiteStates.Started)
 					{
 						index = Convert.ToInt32(deEntry.Name);
 					}
@@ -209,21 +209,21 @@ namespace Norvovio.Utilities
 		/// </summary>
 		private static string GetUserFriendlyState(int currentState)
 		{
-			switch (currentState)
+			switch ((IISWebSiteStates)currentState)
 			{
-				case 1:
+				case IISWebSiteStates.Starting:
 					return "Starting";
-				case 2:
+				case IISWebSiteStates.Started:
 					return "Started";
-				case 3:
+				case IISWebSiteStates.Stopping:
 					return "Stopping";
-				case 4:
+				case IISWebSiteStates.Stopped:
 					return "Stopped";
-				case 5:
+				case IISWebSiteStates.Pausing:
 					return "Pausing";
-				case 6:
+				case IISWebSiteStates.Paused:
 					return "Paused";
-				case 7:
+				case IISWebSiteStates.Continuing:
 					return "Continuing";
 				default:
 					return "Unknown";
