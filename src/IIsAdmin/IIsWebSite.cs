@@ -135,7 +135,7 @@ namespace IIsAdmin
 				// Issue the delete command
 				using (DirectoryEntry parent = _entry.Parent)
 				{
-					parent.Invoke("Delete", new object[] {"IIsWebServer", _entry.Name});
+					parent.Invoke("Delete", new object[] {IIsConstants.IIsWebServerName, _entry.Name});
 				}
 			}
 			catch (Exception ex)
