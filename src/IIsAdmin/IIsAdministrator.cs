@@ -266,8 +266,8 @@ namespace IIsAdmin
 				string iisReset = Environment.GetFolderPath(Environment.SpecialFolder.System);
 				iisReset = Path.Combine(iisReset, IIsConstants.IIsResetPath);
 
-				// Blocks the caller until iisreset finishes, which freezes the UI thread for the
-				// duration of the reset.
+				// Blocks the caller until iisreset finishes; the main window calls this on a
+				// thread-pool thread, so its UI stays responsive.
 				using (Process process = Process.Start(iisReset))
 				{
 					process.WaitForExit();
