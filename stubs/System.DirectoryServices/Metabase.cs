@@ -61,15 +61,9 @@ namespace System.DirectoryServices
 			return key;
 		}
 
-		/// <summary>
-		/// Key names are matched without regard to case, as in the metabase.
-		/// </summary>
 		public static XElement Child(XElement key, string name)
 		{
-			foreach (XElement child in key.Elements("Key"))
-				if (string.Compare((string)child.Attribute("Name"), name, true) == 0)
-					return child;
-			return null;
+			return Named(key.Elements("Key"), name);
 		}
 
 		public static List<object> Read(XElement key, string property)
@@ -97,8 +91,16 @@ namespace System.DirectoryServices
 
 		private static XElement Property(XElement key, string property)
 		{
-			foreach (XElement element in key.Elements("Property"))
-				if (string.Compare((string)element.Attribute("Name"), property, true) == 0)
+			return Named(key.Elements("Property"), property);
+		}
+
+		/// <summary>
+		/// Key and property names are matched without regard to case, as in the metabase.
+		/// </summary>
+		private static XElement Named(IEnumerable<XElement> elements, string name)
+		{
+			foreach (XElement element in elements)
+				if (string.Compare((string)element.Attribute("Name"), name, true) == 0)
 					return element;
 			return null;
 		}
